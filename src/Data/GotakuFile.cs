@@ -226,9 +226,11 @@ namespace Compiler.Data
                                 for (int j = 0; j < questionCount; j++)
                                 {
                                     // All six lines of a question must exist; an incomplete last
-                                    // question and everything after it are not read.
+                                    // question and everything after it are not read, and the
+                                    // genre's count becomes the number of questions read.
                                     if (readData.Count <= index + 5)
                                     {
+                                        this.listHeaders[i].questionCnt = (UInt16)j;
                                         return;
                                     }
                                     GotakuQuestion quizData = new GotakuQuestion();
