@@ -39,6 +39,12 @@ namespace Compiler.Tests
             return path;
         }
 
+        /// <summary>ヘッダと空行二つに続けてジャンルを並べた、バージョン1の 5tx を作る</summary>
+        private string Source(string name, params IEnumerable<string>[] genres)
+        {
+            return this.Text(name, new[] { V1, "", "" }.Concat(genres.SelectMany(g => g)).ToArray());
+        }
+
         /// <summary>5tx のジャンル一つ分（名前、問題数、問題ごとに問題文と五つの回答）</summary>
         private static IEnumerable<string> Genre(string name, int count)
         {
@@ -75,22 +81,15 @@ namespace Compiler.Tests
             }
         }
 
-        /// <summary>上位ビットを反転して空白で埋めた 5tq のフィールド</summary>
-        private static void Xor(BinaryWriter w, string text, int size)
+        /// <summary>空白で埋めた 5tq のフィールド（問題と回答は flip に 0x80 を渡して上位ビットを反転する）</summary>
+        private static void Field(BinaryWriter w, string text, int size, int flip)
         {
             byte[] field = Enumerable.Repeat((byte)' ', size).ToArray();
             byte[] bytes = sjis.GetBytes(text);
             for (int i = 0; i < bytes.Length; i++)
             {
-                field[i] = (byte)(bytes[i] ^ 0x80);
+                field[i] = (byte)(bytes[i] ^ flip);
             }
-            w.Write(field);
-        }
-
-        private static void Plain(BinaryWriter w, string text, int size)
-        {
-            byte[] field = Enumerable.Repeat((byte)' ', size).ToArray();
-            sjis.GetBytes(text).CopyTo(field, 0);
             w.Write(field);
         }
 
@@ -107,20 +106,20 @@ namespace Compiler.Tests
             {
                 for (int i = 0; i < 8; i++)
                 {
-                    Plain(w, names[i], 16);
+                    Field(w, names[i], 16, 0);
                     w.Write((ushort)0);
                     w.Write(counts[i]);
                     w.Write((ushort)0);
-                    Plain(w, "player.5td", 12);
-                    Plain(w, "5TQ", 8);
+                    Field(w, "player.5td", 12, 0);
+                    Field(w, "5TQ", 8, 0);
                     w.Write(new byte[214]);
                 }
                 foreach (string q in new[] { "水の化学式は？", "A B", "鎌倉幕府は？" })
                 {
-                    Xor(w, q, 116);
+                    Field(w, q, 116, 0x80);
                     for (int k = 0; k < 5; k++)
                     {
-                        Xor(w, q + k, 28);
+                        Field(w, q + k, 28, 0x80);
                     }
                 }
             }
@@ -161,9 +160,10 @@ namespace Compiler.Tests
         [Fact]
         public void Read5txThatEndsInsideAQuestionCountsWhatWasRead()
         {
-            string[] source = new[] { V1, "", "" }.Concat(Genre("科学", 3)).Take(3 + 2 + 6 * 2 + 3).ToArray();
+            // 三問目は問題文と回答二つで終わる
+            string source = this.Source("short.5tx", Genre("科学", 3).Take(2 + 6 * 2 + 3));
 
-            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Text("short.5tx", source));
+            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, source);
 
             Assert.Equal(2, quiz.quizDatas.Count);
             Assert.Equal(2, quiz.listHeaders[0].questionCnt);
@@ -197,7 +197,7 @@ namespace Compiler.Tests
         [Fact]
         public void WriteMemorisationModeWithOneGenreSkipsTheMenu()
         {
-            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Text("one.5tx", new[] { V1, "", "" }.Concat(Genre("科学", 1)).ToArray()));
+            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Source("one.5tx", Genre("科学", 1)));
 
             List<string> standard = this.Write(quiz, 1, 0, false);
             Assert.Equal(new[] { "start \"ジャンル選択\"", "\tgostart \"分岐\"" }, standard.Where(l => !l.StartsWith("\tlosegossip")).Skip(3).Take(2));
@@ -214,7 +214,7 @@ namespace Compiler.Tests
         [Fact]
         public void WriteRandomModeWithTimeLimit()
         {
-            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Text("random.5tx", new[] { V1, "", "" }.Concat(Genre("科学", 2)).ToArray()));
+            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Source("random.5tx", Genre("科学", 2)));
 
             List<string> lines = this.Write(quiz, 0, 150, true);
 
@@ -232,8 +232,8 @@ namespace Compiler.Tests
         [Fact]
         public void WriteSeveralGenresBranchesOnEachSlot()
         {
-            string[] source = new[] { V1, "", "" }.Concat(Genre("A", 1)).Concat(Genre("B", 0)).Concat(Genre("C", 1)).Concat(Genre("D", 2)).ToArray();
-            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Text("three.5tx", source));
+            string source = this.Source("three.5tx", Genre("A", 1), Genre("B", 0), Genre("C", 1), Genre("D", 2));
+            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, source);
 
             List<string> lines = this.Write(quiz, 1, 0, false);
 
@@ -256,8 +256,8 @@ namespace Compiler.Tests
         [Fact]
         public void GenreNameAndIndexFollowTheCounts()
         {
-            string[] source = new[] { V1, "", "" }.Concat(Genre("A", 3)).Concat(Genre("B", 0)).Concat(Genre("C", 5)).ToArray();
-            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, this.Text("count.5tx", source));
+            string source = this.Source("count.5tx", Genre("A", 3), Genre("B", 0), Genre("C", 5));
+            GotakuFile quiz = Read(GotakuFile.ReadFileType.GOTAKU_5TX, source);
 
             Assert.Equal("C", quiz.GetGenreName(4));
             Assert.Equal(1, quiz.GetGenreIndex(4));
