@@ -47,7 +47,7 @@ namespace Compiler
             // name an existing file.
             if (args.Length == 2 && File.Exists(args[1]))
             {
-                this.filename = args[1];
+                this.filename = Path.GetFullPath(args[1]);
                 this.OpenProcess();
             }
         }
@@ -218,7 +218,10 @@ namespace Compiler
                 case GotakuFile.ReadFileType.GOTAKU_5TQ:
                 case GotakuFile.ReadFileType.GOTAKU_5TX:
                 case GotakuFile.ReadFileType.GOTAKU_QTN:
-                    this.ReadQuiz(filename, type);
+                    if (!this.ReadQuiz(filename, type))
+                    {
+                        return false;
+                    }
                     break;
                 default:
                     MessageBox.Show("ありえないクイズ形式です。");
@@ -272,17 +275,22 @@ namespace Compiler
         /// <param name="type">
         /// クイズ形式６たく２（５tq）か、５たく２（５tx）か
         /// </param>
-        private void ReadQuiz(string filename, GotakuFile.ReadFileType type)
+        /// <returns>
+        /// 読み込めたか
+        /// </returns>
+        private bool ReadQuiz(string filename, GotakuFile.ReadFileType type)
         {
             try
             {
                 this.quiz = new GotakuFile(type);
                 this.quiz.Read(filename);
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show("クイズ読み込みに失敗しました。" + ex.Message);
                 Application.Exit();
+                return false;
             }
         }
         #endregion

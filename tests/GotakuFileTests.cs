@@ -81,14 +81,14 @@ namespace Compiler.Tests
             }
         }
 
-        /// <summary>空白で埋めた 5tq のフィールド（問題と回答は flip に 0x80 を渡して上位ビットを反転する）</summary>
+        /// <summary>空白で埋めた 5tq のフィールド（問題と回答は flip に 0x80 を渡して空白以外の上位ビットを反転する）</summary>
         private static void Field(BinaryWriter w, string text, int size, int flip)
         {
             byte[] field = Enumerable.Repeat((byte)' ', size).ToArray();
             byte[] bytes = sjis.GetBytes(text);
             for (int i = 0; i < bytes.Length; i++)
             {
-                field[i] = (byte)(bytes[i] ^ flip);
+                field[i] = bytes[i] == ' ' ? bytes[i] : (byte)(bytes[i] ^ flip);
             }
             w.Write(field);
         }

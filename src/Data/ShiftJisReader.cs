@@ -112,8 +112,12 @@ namespace Compiler.Data
             int j = 0;
             while (i <= last)
             {
-                // Flipping the high bit restores each byte, e.g. 0xC1 becomes 0x41.
-                readBin[i] = ((byte)(readBin[i] ^ 0x80));
+                // Flipping the high bit restores each byte, e.g. 0xC1 becomes 0x41. A space
+                // between words is stored unflipped like the padding and stays as it is.
+                if (readBin[i] != ' ')
+                {
+                    readBin[i] = ((byte)(readBin[i] ^ 0x80));
+                }
                 byte first = readBin[i];
                 i++;
                 // After flipping, a Shift-JIS lead byte (0x81–0x9F or 0xE0–0xFC) pulls in its
