@@ -28,7 +28,6 @@ namespace Compiler.Data
             {
                 this.SkipBytes(next);
             }
-            return;
         }
         /// <summary>現在位置から指定バイト分進める</summary>
         public void SkipBytes(Int64 size)
@@ -40,7 +39,7 @@ namespace Compiler.Data
         public bool IsEOF()
         {
             // PeekChar decodes one Shift-JIS character without moving the position.
-            return (this.PeekChar() < 0) ? true : false ;
+            return this.PeekChar() < 0;
         }
 
         /// <summary>
@@ -109,14 +108,13 @@ namespace Compiler.Data
                 last--;
 
             int i = 0;
-            int j = 0;
             while (i <= last)
             {
                 // Flipping the high bit restores each byte, e.g. 0xC1 becomes 0x41. A space
                 // between words is stored unflipped like the padding and stays as it is.
                 if (readBin[i] != ' ')
                 {
-                    readBin[i] = ((byte)(readBin[i] ^ 0x80));
+                    readBin[i] = (byte)(readBin[i] ^ 0x80);
                 }
                 byte first = readBin[i];
                 i++;
@@ -126,9 +124,9 @@ namespace Compiler.Data
                 if ((first > 0x7F) && ((first < 0xA1) || (first > 0xDF)))
                 {
                     if (((0x81 <= first) && (first <= 0x9F)) ||
-                        ((0xE0 <= first) && (first <= 0XFC)))
+                        ((0xE0 <= first) && (first <= 0xFC)))
                     {
-                        readBin[i] = ((byte)(readBin[i] ^ 0x80));
+                        readBin[i] = (byte)(readBin[i] ^ 0x80);
                         byte second = readBin[i];
                         i++;
 
@@ -149,9 +147,7 @@ namespace Compiler.Data
                 }
             }
             // Only the decoded bytes are converted, so padding never reaches the string.
-            byte[] dataCount = new byte[i];
-            Array.Copy(readBin, dataCount, i);
-            return ShiftJisReader.sjisEnc.GetString(dataCount);
+            return ShiftJisReader.sjisEnc.GetString(readBin, 0, i);
         }
 
         /// <summary>文字配列からStringCollectionへ</summary>
@@ -161,7 +157,7 @@ namespace Compiler.Data
             // A zero length returns an empty collection without reading further.
             if (size == 0)
             {
-                return new System.Collections.Specialized.StringCollection();
+                return new StringCollection();
             }
 
             byte[] readBin = this.ReadBytes(size);
