@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Collections.Specialized;
-using System.Linq;
 using System.Text;
-using Microsoft.VisualBasic;
 
 namespace Compiler.Data
 {
