@@ -99,8 +99,6 @@ namespace Compiler.Data
                 case ReadFileType.GOTAKU_5TQ:
                     {
                         // ５たく２(６たく２)
-                        Stream s = r.BaseStream;
-
                         // ジャンルジャンルファイル用リスト作成
                         for (int i = 0; i < 8; i++)
                         {
@@ -128,13 +126,7 @@ namespace Compiler.Data
                 case ReadFileType.GOTAKU_5TX:
                     {
                         // ５タク２
-                        string[] dataFromFile = File.ReadAllLines(this.FullPath, Encoding.GetEncoding(932));
-
-                        List<string> readData = new List<string>();
-                        foreach (var data in dataFromFile)
-                        {
-                            readData.Add(data);
-                        }
+                        List<string> readData = new List<string>(File.ReadAllLines(this.FullPath, Encoding.GetEncoding(932)));
                         // An empty file, or a first line that does not exactly match one of the
                         // two headers, fails with IOException.
                         if (readData.Count <= 0)
@@ -295,10 +287,10 @@ namespace Compiler.Data
                         // Replaces the last character of the path with the genre number, so
                         // "set.qt3" opens "set.qt1" through "set.qt8" in turn. The dropped file is
                         // read like any other, and a missing file leaves that genre empty.
-                        string jenreFile = this.FullPath.Substring(0, this.FullPath.Length - 1) + (i + 1).ToString();
-                        if (File.Exists(jenreFile))
+                        string genreFile = this.FullPath.Substring(0, this.FullPath.Length - 1) + (i + 1).ToString();
+                        if (File.Exists(genreFile))
                         {
-                            List<string> dataFromFile = new List<string>(File.ReadAllLines(jenreFile, Encoding.GetEncoding(932)));
+                            List<string> dataFromFile = new List<string>(File.ReadAllLines(genreFile, Encoding.GetEncoding(932)));
                             // Lines starting with "/" are removed before any position is counted,
                             // so they may sit anywhere in the file.
                             int count = dataFromFile.Count - 1;
@@ -421,11 +413,11 @@ namespace Compiler.Data
                 // UnofficialPy takes a longer msg argument list.
                 if (this.unofficialXE)
                 {
-                    lines.Add(("\tmsg none, \"ジャンルを選択してください\", \"\", 2, true, false, false, false, 0, false"));
+                    lines.Add("\tmsg none, \"ジャンルを選択してください\", \"\", 2, true, false, false, false, 0, false");
                 }
                 else
                 {
-                    lines.Add(("\tmsg none, \"ジャンルを選択してください\", 2, true, false, false, false"));
+                    lines.Add("\tmsg none, \"ジャンルを選択してください\", 2, true, false, false, false");
                 }
 
                 for (int i = 0; i < genreList.Count; i++)
@@ -495,11 +487,11 @@ namespace Compiler.Data
                 // 暗記モード以外
                 lines.Add("");
                 lines.Add("start \"正答\"");
-                lines.Add(("\tmsg none, \"正解！\", \"\", 1, true, false, false, false, 0, false"));
+                lines.Add("\tmsg none, \"正解！\", \"\", 1, true, false, false, false, 0, false");
                 lines.Add("\tgostart \"分岐\"");
                 lines.Add("");
                 lines.Add("start \"誤答\"");
-                lines.Add(("\tmsg none, \"間違い(TT\", \"\", 1, true, false, false, false, 0, false"));
+                lines.Add("\tmsg none, \"間違い(TT\", \"\", 1, true, false, false, false, 0, false");
                 lines.Add("\tgostart \"分岐\"");
                 // This uses the same non-zero check as each question, so the "タイムオーバー" scene is
                 // written exactly when questions refer to it.
@@ -507,7 +499,7 @@ namespace Compiler.Data
                 {
                     lines.Add("");
                     lines.Add("start \"タイムオーバー\"");
-                    lines.Add(("\tmsg none, \"タイムオーバー！\", \"\", 1, true, false, false, false, 0, false"));
+                    lines.Add("\tmsg none, \"タイムオーバー！\", \"\", 1, true, false, false, false, 0, false");
                     lines.Add("\tgostart \"分岐\"");
                 }
             }
@@ -537,7 +529,7 @@ namespace Compiler.Data
                             {
                                 lines.Add("\telif");
                             }
-                            lines.Add(("\t\tmsg none, @"));
+                            lines.Add("\t\tmsg none, @");
                             lines.Add("\t\t" + quizDatas[quizCount].Question);
                             if (this.timeOverCount != 0)
                             {
@@ -568,7 +560,7 @@ namespace Compiler.Data
                         // answer as a choice, then returns to genre selection.
                         for (int j = 1; j <= listHeaders[i].questionCnt; j++)
                         {
-                            lines.Add(("\tmsg none, @"));
+                            lines.Add("\tmsg none, @");
                             lines.Add("\t" + quizDatas[quizCount].Question);
                             if (this.unofficialXE)
                             {

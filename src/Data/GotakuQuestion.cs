@@ -37,7 +37,6 @@ namespace Compiler.Data
         /// </summary>
         public override void Read(ShiftJisReader r)
         {
-            Stream s = r.BaseStream;
             this.Question = r.ReadXorCharString(116);
             // Answers are appended, so reading into the same instance twice would leave ten. Write
             // expects exactly five, with the first one correct.
