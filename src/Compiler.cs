@@ -258,13 +258,13 @@ namespace Compiler
             this.quiz.Write(this.folderPath + "\\" + quizFileName + ".cwx");
 
             // 空行を削除する
-            string[] fileData = System.IO.File.ReadAllLines(this.folderPath + "\\" + quizFileName + ".cwx", System.Text.Encoding.GetEncoding("SHIFT-JIS"));
+            string[] fileData = File.ReadAllLines(this.folderPath + "\\" + quizFileName + ".cwx", System.Text.Encoding.GetEncoding("SHIFT-JIS"));
             // The script's first line is dropped together with the 4-byte length prefix written
             // before it, which a CR or LF byte in the prefix can split over several lines. Blank
             // lines elsewhere in the script stay. Reading and writing both use Shift-JIS, so the
             // text keeps its encoding.
             fileData = fileData.SkipWhile(line => !line.EndsWith("start \"到着\"")).Skip(1).ToArray();
-            System.IO.File.WriteAllLines(this.folderPath + "\\" + quizFileName + ".cwx", fileData, System.Text.Encoding.GetEncoding("SHIFT-JIS"));
+            File.WriteAllLines(this.folderPath + "\\" + quizFileName + ".cwx", fileData, System.Text.Encoding.GetEncoding("SHIFT-JIS"));
             return true;
         }
 
