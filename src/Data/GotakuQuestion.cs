@@ -1,4 +1,3 @@
-using System.IO;
 using System.Collections.Generic;
 
 namespace Compiler.Data
